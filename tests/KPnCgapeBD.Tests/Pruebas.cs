@@ -82,6 +82,8 @@ namespace KPnCgapeBD.Tests
             Assert.Equal(0, kpn.ProgramLogin(new object[] { "ADMIN", "clave" }, out salida, out error));
             Assert.Equal(new object[] { "ADMIN", "clave" }, salida);
             Assert.Equal("", error);
+            Reiniciar();
+            Assert.Equal(1, kpn.ProgramLogin(new object[] { "ADMIN" }, out salida, out error));
         }
 
         [Fact]
