@@ -337,10 +337,8 @@ namespace KPnCgapeBD
             }
             try
             {
-                var d = 0;
-
                 object[] aux2;
-                d = com.Generic(p_data, out aux2);
+                var d = com.Generic(p_data, out aux2);
 
                 pDataOUT = aux2;
                 return d;
@@ -367,8 +365,7 @@ namespace KPnCgapeBD
         {
             try
             {
-                DateTime FechaX = com.BuscarFechaServidor();
-                return FechaX;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException ex)
             {
@@ -446,8 +443,7 @@ namespace KPnCgapeBD
             {
                 object[] p_data = (object[])pDataIN;
 
-                var d = com.GenerarRMT(p_data);
-                return d;
+                return com.GenerarRMT(p_data);
             }
             catch (FaultException ex)
             {
