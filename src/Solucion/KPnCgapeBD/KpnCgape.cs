@@ -121,7 +121,7 @@ namespace KPnCgapeBD
             if (Params is DBNull)
                 Params = "";
             object[] Parametros;
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 Parametros = (object[])Params;
             }
