@@ -11,7 +11,7 @@ namespace KPnCgapeBD
     [ProgIdAttribute("KPnCgapeBD.KPnCgape")]
     public class KPnCgape : IKPnCgape, Midas.IAppServer, IDisposable
     {
-        string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        string MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         ServiceReference.IKPnCgapeWCF com;
         // Guardar los datos de la inicialización de la conexión
         Object g_data_in;
@@ -181,7 +181,7 @@ namespace KPnCgapeBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -206,7 +206,7 @@ namespace KPnCgapeBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -231,7 +231,7 @@ namespace KPnCgapeBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -256,7 +256,7 @@ namespace KPnCgapeBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -280,7 +280,7 @@ namespace KPnCgapeBD
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -349,11 +349,11 @@ namespace KPnCgapeBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + Message);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -373,11 +373,11 @@ namespace KPnCgapeBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -397,11 +397,11 @@ namespace KPnCgapeBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -425,11 +425,11 @@ namespace KPnCgapeBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -451,11 +451,11 @@ namespace KPnCgapeBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -476,11 +476,11 @@ namespace KPnCgapeBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
@@ -580,11 +580,11 @@ namespace KPnCgapeBD
             }
             catch (CommunicationException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException ex)
             {
-                throw new COMException(ex.GetType().FullName + "  " + Message);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception ex)
             {
