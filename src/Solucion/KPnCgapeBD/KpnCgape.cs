@@ -161,14 +161,14 @@ namespace KPnCgapeBD
 
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] ChangeTypeDATA;
+            object[] Datos;
             if (!(Data is DBNull))
-                ChangeTypeDATA = (object[])Data;
+                Datos = (object[])Data;
             else
-                ChangeTypeDATA = new object[] { "" };
+                Datos = new object[] { "" };
             try
             {
-                return com.AS_DataRequest(ProviderName, ChangeTypeDATA);
+                return com.AS_DataRequest(ProviderName, Datos);
             }
             catch (FaultException ex)
             {
@@ -177,7 +177,7 @@ namespace KPnCgapeBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, ChangeTypeDATA);
+                return com.AS_DataRequest(ProviderName, Datos);
             }
             catch (TimeoutException ex)
             {
